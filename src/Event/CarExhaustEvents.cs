@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Event {
+    public enum CarExhaustEvents {
+        RequestPlayExhaustAnim,
+        RequestStopExhaustAnim
+    }
+}

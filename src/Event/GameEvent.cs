@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Event {
+    public enum GameEvent {
+        StartLevel,
+        Brake,
+        BrakePress,
+        BrakeRelease,
+        Reverse,
+        Forward,
+        AttractNosButton,
+        NosCollected
+    }
+}

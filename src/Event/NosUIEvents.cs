@@ -1,0 +1,5 @@
+namespace Assets.Scripts.Event {
+    public enum NosUIEvents {
+        UpdateVehicleSpecificNosProperties
+    }
+}

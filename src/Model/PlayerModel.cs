@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Model {
+    public interface IPlayerModel {
+    }
+
+    public class PlayerModel : IPlayerModel {
+    }
+}
