@@ -67,9 +67,7 @@ namespace Assets.Scripts.View.Game.Control {
                 var delta = _wheelFreeSpeed;
                 if (Mathf.Abs(delta) > Mathf.Abs(_wheelAngle)) {
                     _wheelAngle = 0;
-                    return;
-                }
-                if (_wheelAngle > 0)
+                } else if (_wheelAngle > 0)
                     _wheelAngle -= delta;
                 else
                     _wheelAngle += delta;
