@@ -9,7 +9,8 @@ using UnityEngine.EventSystems;
 namespace Example {
     /// <summary>
     /// Plays the host: builds the scene, then feeds the commands on standard input, one a line, into
-    /// it as the engine would (see the README). A line starting with # is printed as it is, and prints what the car and the controls show.
+    /// it as the engine would (see the README), and prints what the car and the controls show. A line
+    /// starting with # is printed as it is.
     /// </summary>
     public static class Program {
         public static void Main() {
