@@ -21,10 +21,12 @@ namespace Example {
             };
             string line;
             while ((line = Console.ReadLine()) != null) {
-                var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                if (line.StartsWith("#"))
+                if (line.StartsWith("#")) {
                     Console.WriteLine(line);
-                if (words.Length == 0 || line.StartsWith("#"))
+                    continue;
+                }
+                var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
                     continue;
                 try {
                     Run(scene, controls, words);
@@ -40,10 +42,10 @@ namespace Example {
         private static void Run(Scene scene, Dictionary<string, EventView> controls, string[] words) {
             switch (words[0]) {
                 case "velocity":
-                    scene.Root.Car.GetComponent<Rigidbody>().velocity = new Vector3(float.Parse(words[1]), float.Parse(words[2]), float.Parse(words[3]));
+                    scene.Root.Car.GetComponent<Rigidbody>().velocity = Vector(words);
                     break;
                 case "rotate":
-                    scene.Root.Car.transform.localEulerAngles = new Vector3(float.Parse(words[1]), float.Parse(words[2]), float.Parse(words[3]));
+                    scene.Root.Car.transform.localEulerAngles = Vector(words);
                     break;
                 case "key":
                     Engine.SetKey(System.Enum.Parse<KeyCode>(words[1]), words[2] == "down");
@@ -64,6 +66,10 @@ namespace Example {
                     Point(controls[words[1]], words);
                     break;
             }
+        }
+
+        private static Vector3 Vector(string[] words) {
+            return new Vector3(float.Parse(words[1]), float.Parse(words[2]), float.Parse(words[3]));
         }
 
         /// <summary>Sends a pointer event to the control, if it handles that kind, as the EventSystem does.</summary>
