@@ -36,8 +36,8 @@ namespace Tests {
                 Engine.Step(1 / 60f);
         }
 
-        private void Velocity(float z) {
-            scene.Root.Car.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, z);
+        private static void Velocity(Scene on, float z) {
+            on.Root.Car.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, z);
         }
 
         private void Touch(float x, float y) {
@@ -56,7 +56,7 @@ namespace Tests {
             Frames(1);
             paused.Root.context.injectionBinder.GetInstance<IGameModel>().State = GameState.Loading;
             foreach (var each in new[] { scene, late, paused }) {
-                each.Root.Car.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 10);
+                Velocity(each, 10);
                 each.Brake.OnPointerDown(touch);
                 each.Nos.NosSlider.value = 50;
             }
@@ -77,7 +77,7 @@ namespace Tests {
 
         [Fact]
         public void BrakeAtSpeedBrakesWhileHeld() {
-            Velocity(10);
+            Velocity(scene, 10);
             scene.Brake.OnPointerDown(touch);
             Assert.Equal(true, scene.Events[GameEvent.Brake]);
             Frames(1);
@@ -94,7 +94,7 @@ namespace Tests {
 
         [Fact]
         public void BrakeNearStandstillReversesUntilReleasedOrRollingForward() {
-            Velocity(0.5f);
+            Velocity(scene, 0.5f);
             scene.Brake.OnPointerDown(touch);
             Frames(2);
             Assert.Equal(true, scene.Events[GameEvent.Reverse]);
@@ -109,7 +109,7 @@ namespace Tests {
 
             scene.Brake.OnPointerDown(touch);
             Frames(1);
-            Velocity(2);
+            Velocity(scene, 2);
             scene.Events.Clear();
             Frames(1);
             Assert.Equal(false, scene.Events[GameEvent.Reverse]);
@@ -123,7 +123,7 @@ namespace Tests {
         [InlineData(0.83f, false)]
         [InlineData(-0.83f, false)]
         public void BrakeReversesOnlyWithinTheThresholdEitherWay(float speed, bool reverses) {
-            Velocity(speed);
+            Velocity(scene, speed);
             scene.Brake.OnPointerDown(touch);
             Frames(1);
             Assert.Equal(reverses, Car.reverseMode);
@@ -172,7 +172,7 @@ namespace Tests {
         [InlineData(50, 20.1f, false)]
         public void BoostNeedsAQuarterOfTheGaugeAndSpeedUpTo20(float gauge, float speed, bool accepted) {
             scene.Nos.NosSlider.value = gauge;
-            Velocity(speed);
+            Velocity(scene, speed);
             scene.Nos.OnPointerDown(touch);
             Assert.Equal(accepted ? 1 : 0, Car.nosInput);
             Assert.Equal(accepted, scene.Events.ContainsKey(CarExhaustEvents.RequestPlayExhaustAnim));
@@ -261,7 +261,7 @@ namespace Tests {
 
         [Fact]
         public void RepeatedPressOrReleaseSendsNothing() {
-            Velocity(10);
+            Velocity(scene, 10);
             scene.Nos.NosSlider.value = 50;
             scene.Brake.OnPointerDown(touch);
             scene.Reverse.OnPointerDown(touch);
