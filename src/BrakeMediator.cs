@@ -100,9 +100,9 @@ namespace Assets.Scripts.View.Game.Control {
         private void Update()
         {
 
-            // Update runs before OnStartLevel only while the game is not Playing. Past this guard,
-            // vehicleModel.Vehicle and _controller are dereferenced.
-            if (gameModel.State != Enum.GameState.Playing)
+            // Update can run before OnStartLevel has the controller, also while Playing if the car
+            // has not loaded. Past this guard, vehicleModel.Vehicle and _controller are dereferenced.
+            if (gameModel.State != Enum.GameState.Playing || _controller == null)
             {
                 return;
             }
@@ -142,6 +142,9 @@ namespace Assets.Scripts.View.Game.Control {
             _controller = null;
             dispatcher.RemoveListener(GameEvent.StartLevel, OnStartLevel);
             view.dispatcher.RemoveListener(GameEvent.Brake, OnBrake);
+            view.dispatcher.RemoveListener(BrakePedalEvent.Pressed, OnBrakePedalPressed);
+            view.dispatcher.RemoveListener(GameEvent.BrakePress, OnBrakePress);
+            view.dispatcher.RemoveListener(GameEvent.BrakeRelease, OnBrakeRelease);
         }
     }
 }

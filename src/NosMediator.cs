@@ -81,7 +81,7 @@ namespace Assets.Scripts.View.Game.Control {
 
     [UsedImplicitly]
     private void Update() {
-        if (gameModel.State != Enum.GameState.Playing)
+        if (gameModel.State != Enum.GameState.Playing || _controller == null)
         {
             return;
         }

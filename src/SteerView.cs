@@ -9,7 +9,7 @@ namespace Assets.Scripts.View.Game.Control {
     /// Touch steering wheel. It accumulates the finger's angular motion around the wheel centre,
     /// clamps it to plus or minus the max angle, and springs back to zero when released.
     /// </summary>
-    public class SteerView : EventView, IPointerDownHandler, IDragHandler, IEndDragHandler {
+    public class SteerView : EventView, IPointerDownHandler, IPointerUpHandler, IDragHandler, IEndDragHandler {
         const float CenterDeadZoneRadius = 5f;
         private float _maxAngle;
         private float _wheelFreeSpeed;
@@ -90,8 +90,13 @@ namespace Assets.Scripts.View.Game.Control {
         }
 
         /// <summary>
-        /// Release is tied to the end of a drag. A tap without a drag leaves _isHold true.
+        /// Lifting the finger releases the wheel, also after a tap without a drag.
         /// </summary>
+        public void OnPointerUp(PointerEventData data) {
+            data.Use();
+            _isHold = false;
+        }
+
         public void OnEndDrag(PointerEventData data) {
             data.Use();
             _isHold = false;

@@ -45,17 +45,21 @@ namespace Tests {
         }
 
         [Fact]
-        public void ControlsGetTheCarBeforeOrAfterTheStartAndLeaveItAloneUnlessPlaying() {
-            // The scene's controls registered before the level started, late's after it, and paused
-            // is no longer Playing.
+        public void ControlsGetTheCarBeforeOrAfterTheStartAndLeaveItAloneUnlessPlayingWithIt() {
+            // The scene's controls registered before the level started, late's after it, paused is
+            // no longer Playing, and unloaded's controls registered while Playing without the car.
             var late = new Scene();
             Frames(1);
             late.AddControls();
+            var unloaded = new Scene();
+            Frames(1);
+            unloaded.Root.context.injectionBinder.GetInstance<ISceneModel>().CarLoaded = false;
+            unloaded.AddControls();
             var paused = new Scene();
             paused.AddControls();
             Frames(1);
             paused.Root.context.injectionBinder.GetInstance<IGameModel>().State = GameState.Loading;
-            foreach (var each in new[] { scene, late, paused }) {
+            foreach (var each in new[] { scene, late, paused, unloaded }) {
                 Velocity(each, 10);
                 each.Brake.OnPointerDown(touch);
                 each.Nos.NosSlider.value = 50;
@@ -70,9 +74,11 @@ namespace Tests {
                 Assert.Equal(1, car.nosInput);
                 Assert.True(car.steerInput < 0);
             }
-            Assert.Equal(0, paused.Controller.brakeInput);
-            Assert.Equal(0, paused.Controller.nosInput);
-            Assert.Equal(0, paused.Controller.steerInput);
+            foreach (var car in new[] { paused.Controller, unloaded.Controller }) {
+                Assert.Equal(0, car.brakeInput);
+                Assert.Equal(0, car.nosInput);
+                Assert.Equal(0, car.steerInput);
+            }
         }
 
         [Fact]
@@ -221,7 +227,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void WheelDragSteersAndReturnsAfterTheDrag() {
+        public void WheelDragSteersAndReturnsAfterTheDragOrATap() {
             Touch(200, 250);
             scene.Steer.OnPointerDown(touch);
             Touch(300, 200);
@@ -231,7 +237,11 @@ namespace Tests {
             Assert.Equal(-63.43f, scene.Steer.transform.localEulerAngles.z, 2);
 
             scene.Steer.OnEndDrag(touch);
-            Frames(13);
+            Frames(5);
+            // A tap while it returns, lifted without a drag, lets it go on returning.
+            scene.Steer.OnPointerDown(touch);
+            scene.Steer.OnPointerUp(touch);
+            Frames(8);
             Assert.Equal(0, Car.steerInput);
             Assert.Equal(0, scene.Steer.transform.localEulerAngles.z);
         }
