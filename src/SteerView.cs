@@ -64,13 +64,12 @@ namespace Assets.Scripts.View.Game.Control {
             } else if (!Mathf.Approximately(0, _wheelAngle)) {
                 // The return speed is per frame, not per second. Snapping to zero when one step
                 // would overshoot stops the wheel from oscillating around centre.
-                var delta = _wheelFreeSpeed;
-                if (Mathf.Abs(delta) > Mathf.Abs(_wheelAngle)) {
+                if (Mathf.Abs(_wheelFreeSpeed) > Mathf.Abs(_wheelAngle)) {
                     _wheelAngle = 0;
                 } else if (_wheelAngle > 0)
-                    _wheelAngle -= delta;
+                    _wheelAngle -= _wheelFreeSpeed;
                 else
-                    _wheelAngle += delta;
+                    _wheelAngle += _wheelFreeSpeed;
             }
             _wheelRect.localEulerAngles = new Vector3(_wheelRect.localEulerAngles.x, _wheelRect.localEulerAngles.y, -_wheelAngle);
         }
