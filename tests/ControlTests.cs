@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts.Config;
 using Assets.Scripts.Enum;
 using Assets.Scripts.Event;
 using Assets.Scripts.Model;
@@ -88,7 +89,7 @@ namespace Tests {
             Assert.Equal(true, scene.Events[GameEvent.Brake]);
             Frames(1);
             Assert.Equal(1, Car.brakeInput);
-            Assert.Equal(20, scene.Brake.Pedal.localEulerAngles.x);
+            Assert.Equal(GameConfig.PedalAngle, scene.Brake.Pedal.localEulerAngles.x);
 
             scene.Brake.OnPointerUp(touch);
             Frames(1);
@@ -144,7 +145,7 @@ namespace Tests {
             Frames(1);
             Assert.Equal(4, scene.Reverse.Pedal.localEulerAngles.x, 3);
             Frames(40);
-            Assert.Equal(20, scene.Reverse.Pedal.localEulerAngles.x, 2);
+            Assert.Equal(GameConfig.PedalAngle, scene.Reverse.Pedal.localEulerAngles.x, 2);
 
             scene.Reverse.OnPointerUp(touch);
             Assert.Equal(false, scene.Events[GameEvent.Reverse]);
